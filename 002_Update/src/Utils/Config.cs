@@ -1,0 +1,9 @@
+namespace Update.Utils
+{
+    public enum Config
+    {
+        User,
+        Pwd,
+        ServerIP
+    }
+}

@@ -1,0 +1,8 @@
+namespace Update.Utils
+{
+    public enum LogType
+    {
+        Socket,
+        Error
+    }
+}
