@@ -72,7 +72,7 @@ namespace Update.Utils
             }
             catch (Exception ex)
             {
-                Log.WriteLog(LogType.Error + ex.ToString());
+                Log.WriteLog(LogType.Error, ex.ToString());
 
                 return null;
             }
