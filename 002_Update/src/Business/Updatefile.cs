@@ -13,7 +13,7 @@ namespace Update.Business
     {
         private static readonly string TempPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Temp\\EvritraPrivilege\\");
         public static readonly string UpdatePackageLocation = Path.Combine(TempPath, "Updates\\");
-        private static string _UpdatePackage = @"\LenovoPrivilege\Updates\EvritraPrivilegeSetup.exe";
+        private static string _UpdatePackage = @"\EvritraPrivilege\Updates\EvritraPrivilegeSetup.exe";
         private static readonly CertificateValidator _certificateValidator = new CertificateValidator();
         /// <summary>       
         ///网络下载文件      

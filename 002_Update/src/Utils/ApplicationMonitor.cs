@@ -55,7 +55,7 @@ namespace Update.Utils
         internal static bool StartProg(string applicationpath, string processorname)
         {
             bool value = false;
-            string path = applicationpath +processorname+ ".exe";
+            string path = System.IO.Path.Combine(applicationpath, processorname + ".exe");
                 try
                 {
                     ProcessStartInfo startinfo = new ProcessStartInfo(path);
