@@ -150,6 +150,7 @@ namespace Update.Utils
        
         private void CloseWindow(object sender, System.Windows.RoutedEventArgs e)
         {
+            this.Close();
         }
 
         private void UpdateingProcessBar(int p)
