@@ -79,7 +79,7 @@ namespace Update.Business
         {
             if (Directory.Exists(path))
             {
-                if (File.Exists(path + filename))
+                if (File.Exists(path + "\\" + filename))
                 {
                     return path;
                 }
