@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Privilge.App
+{
+    public class App : Application
+    {
+    }
+}
