@@ -331,10 +331,12 @@ namespace Privilge.App
             {
                 //检查相同mid的注册表是否已存在，存在则取出值
                 string registeKey = "SOFTWARE\\Evritra\\PCManager\\EvneRa\\";
-                RegistryKey subRegedit = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(registeKey, true);
-                if (subRegedit != null)
+                using (RegistryKey subRegedit = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(registeKey, true))
                 {
-                    registeKeyDataTemp = subRegedit.GetValue(subKey).ToString();
+                    if (subRegedit != null)
+                    {
+                        registeKeyDataTemp = subRegedit.GetValue(subKey).ToString();
+                    }
                 }
             }
             catch (Exception ex)
@@ -380,6 +382,7 @@ namespace Privilge.App
                         }
                     }
                 }
+                subRegedit.Close();
             }
             catch (Exception ex)
             {
@@ -411,6 +414,7 @@ namespace Privilge.App
                         subRegedit.SetValue("ReadTime", string.Empty, RegistryValueKind.String);
                     }
                 }
+                subRegedit.Close();
             }
             catch (Exception ex)
             {
@@ -446,9 +450,10 @@ namespace Privilge.App
 
         public   List<TitleTagInfo> LoadData(string jsonPath, bool isLoacal)
         {
-            // Returns an empty list when the file is missing or unreadable, is empty, or lacks
-            // either the "metaData" or the "tabs" key. The text is parsed twice: first as a
-            // dictionary only to check those keys, then as the typed result.
+            // Returns an empty list when the file is missing or unreadable, is empty, lacks
+            // either the "metaData" or the "tabs" key, or holds a tab that fails to convert. The
+            // text is parsed twice: first as a dictionary only to check those keys, then as the
+            // typed result.
             List<TitleTagInfo> tabList = new List<TitleTagInfo>(); 
             try
             {
@@ -466,7 +471,7 @@ namespace Privilge.App
                                 if (result != null)
                                 {
                                     // If a conversion throws partway through, the catch returns
-                                    // the tabs converted so far, unsorted.
+                                    // an empty list.
                                     for (int i = 0; i < result.tabs.Count; i++)
                                     {
                                         tabList.Add(ConvertToTab(result.tabs[i], isLoacal));
@@ -484,7 +489,7 @@ namespace Privilge.App
             catch (Exception ex)
             {
                 LogHelper.Info(ex.ToString());
-                return tabList;
+                return new List<TitleTagInfo>();
             } 
 
             return tabList;
