@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml;
 using Update.Business;
 using Update.Helper;
@@ -117,17 +118,17 @@ namespace Privilege.Tests
         /// <summary>
         /// Writes the manifest where StartUpdate reads it and runs the update as StartUpdate.ExcectUpdate does.
         /// </summary>
-        private bool Update(string folder, string hash, Action<int> progress, out string error)
+        private bool Update(string folder, string hash, Action<int> progress, out string error, string otherFiles = "")
         {
             string manifest = TempPath + "UpdateFile.xml";
-            File.WriteAllText(manifest, "<updateFile><URLAddres URL=\"" + baseUrl + folder + "/\"/><UpdateInfo Version=\"2.1.0\"/><UpdateFileList><File FileName=\"EvritraPrivilegeSetup.exe\" Code=\"" + hash + "\"/></UpdateFileList></updateFile>");
+            File.WriteAllText(manifest, "<updateFile><URLAddres URL=\"" + baseUrl + folder + "/\"/><UpdateInfo Version=\"2.1.0\"/><UpdateFileList>" + otherFiles + "<File FileName=\"EvritraPrivilegeSetup.exe\" Code=\"" + hash + "\"/></UpdateFileList></updateFile>");
             Dictionary<string, string> files = XmlFileDeal.GetAllFileName(manifest);
             string url = XmlFileDeal.GetDownloadUrl(manifest);
             return Updatefile.StartUpdate(url, files, progress, out error, false);
         }
 
         [Fact]
-        public void UpdateDownloadsChecksAndRunsTheSignedPackage()
+        public void UpdateDownloadsChecksAndRunsTheSignedPackageOnlyWhenEveryListedFileIsThere()
         {
             string signed = Path.Combine(work, "signed.exe");
             X509Certificate2 root = SignProbe(signed);
@@ -141,6 +142,7 @@ namespace Privilege.Tests
             {
                 int progress = 0;
                 string error;
+                Assert.False(Update("updates", Sha256(served), p => { }, out error, "<File FileName=\"Readme.txt\" Code=\"00\"/>"));
                 Assert.True(Update("updates", Sha256(served), p => progress = p, out error));
                 Assert.Equal(100, progress);
                 for (int i = 0; i < 300 && !File.Exists(launched); i++)
@@ -169,6 +171,38 @@ namespace Privilege.Tests
             Assert.False(Update("updates", Sha256(served), p => { }, out error));
 
             Assert.False(Update("missing", Sha256(served), p => { }, out error));
+        }
+
+        [Fact]
+        public void KillProgEndsAProgramThatIgnoresTheCloseRequest()
+        {
+            string program = Path.Combine(work, "killprobe");
+            File.Copy("/bin/sh", program);
+            using (Process process = Process.Start(new ProcessStartInfo(program, "-c \"trap '' TERM; read line\"") { UseShellExecute = false, RedirectStandardInput = true }))
+            {
+                try
+                {
+                    Assert.True(Task.Run(() => ApplicationMonitor.KillProg("killprobe")).Wait(30000));
+                    Assert.True(process.WaitForExit(5000));
+                }
+                finally
+                {
+                    if (!process.HasExited)
+                    {
+                        process.Kill();
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void FindFileLooksInSubfoldersAndFileReplaceReportsAFailedCopy()
+        {
+            string folder = Path.Combine(work, "a", "b");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "x.dll"), "");
+            Assert.Equal(folder, new FileDealwith().FindFile("x.dll", work));
+            Assert.ThrowsAny<Exception>(() => FileDeal.FileReplace(work, folder, "missing.dll"));
         }
 
         [Fact]

@@ -56,6 +56,7 @@ namespace Update.Business
                                 catch (Exception exp)
                                 {
                                     Log.WriteLog(LogType.Error, exp.ToString());
+                                    return false;
                                 }
                             }
                             result = true;
@@ -169,7 +170,7 @@ namespace Update.Business
                 catch (Exception exp)
                 {
                     Log.WriteLog(LogType.Error, exp.ToString());
-                    result = false;
+                    return false;
                 }
             }
 
@@ -185,10 +186,12 @@ namespace Update.Business
 
         private static string GetHashValue(string file)
         {
-            HashAlgorithm alg = new SHA256CryptoServiceProvider();
-            byte[] byteImage = System.IO.File.ReadAllBytes(file);
-            byte[] hashValue = alg.ComputeHash(byteImage);
-            return BitConverter.ToString(hashValue).Replace("-", string.Empty);
+            using (HashAlgorithm alg = new SHA256CryptoServiceProvider())
+            {
+                byte[] byteImage = System.IO.File.ReadAllBytes(file);
+                byte[] hashValue = alg.ComputeHash(byteImage);
+                return BitConverter.ToString(hashValue).Replace("-", string.Empty);
+            }
         }
     }
 }

@@ -48,7 +48,11 @@ namespace Update.Utils
             foreach (var item in processarray)
             {
                 item.CloseMainWindow();
-                item.WaitForExit();
+                if (!item.WaitForExit(5000))
+                {
+                    item.Kill();
+                    item.WaitForExit(5000);
+                }
                 item.Close();
             }
         }
@@ -68,8 +72,9 @@ namespace Update.Utils
                     p.Start();
                     value = true;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Log.WriteLog(LogType.Error, ex.ToString());
                 }
             
             return value;

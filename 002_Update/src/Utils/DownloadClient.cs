@@ -85,7 +85,7 @@ namespace Update.Utils
                     }
                     totleReadByteNumber += getByteNumber;
 
-                    float totleDownloadPercent = totleReadByteNumber / contentLength;
+                    float totleDownloadPercent = ((float)totleReadByteNumber) / ((float)contentLength);
                     localFileStream.Close();
                     stream.Close();
                     status = true;
@@ -146,7 +146,7 @@ namespace Update.Utils
                     }
                     totleReadByteNumber += getByteNumber;
 
-                    downloadPercent = totleReadByteNumber / contentLength;
+                    downloadPercent = ((float)totleReadByteNumber) / ((float)contentLength);
                     downloadPercent *= 100;
                     action((int)downloadPercent);
                     localFileStream.Close();

@@ -152,6 +152,7 @@ namespace Update.Utils
             catch (Exception ex)
             {
                 Log.WriteLog(LogType.Error, "文件替换错误" + ex.ToString());
+                throw;
             }
         }
         /// <summary>

@@ -82,11 +82,13 @@ namespace Update.Utils
                 if (dict.Count == 0)
                 {
                     Log.WriteLog(LogType.Error, updateFilePath);
+                    ApplicationMonitor.StartProg(this.appStartPath, this.processName);
                     this.Dispatcher.Invoke(() => { this.Close(); });
                 }
                 else if (string.IsNullOrEmpty(url))
                 {
                     Log.WriteLog(LogType.Error, "invalid update url!");
+                    ApplicationMonitor.StartProg(this.appStartPath, this.processName);
                     this.Dispatcher.Invoke(() => { this.Close(); });
                 }
                 else
@@ -120,6 +122,7 @@ namespace Update.Utils
             catch (System.Exception ex)
             {
                 Log.WriteLog(LogType.Error, ex.ToString());
+                ApplicationMonitor.StartProg(this.appStartPath, this.processName);
                 this.Dispatcher.Invoke(() => { this.Close(); });
             }
         }

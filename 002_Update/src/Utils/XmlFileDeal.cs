@@ -24,6 +24,10 @@ namespace Update.Utils
 
                     foreach (XmlNode item in nodelist)
                     {
+                        if (item.NodeType != XmlNodeType.Element)
+                        {
+                            continue;
+                        }
                         string fileName = item.Attributes["FileName"].Value;
                         string md5 = item.Attributes["Code"].Value;
                         dict.Add(fileName, md5);
@@ -32,7 +36,7 @@ namespace Update.Utils
             }
             catch (Exception)
             {
-               
+                dict.Clear();
             }
             return dict;
         }
