@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
 
-namespace Update.Contorls
+namespace Update.Controls
 {
     public class ImageButton : Button
     {
