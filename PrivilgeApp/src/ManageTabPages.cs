@@ -34,15 +34,11 @@ namespace Privilge.App
             {
                 if (args[0].ToLower().IndexOf("hide") > -1)
                 {
-                     Object defaultValue = null;
-                    Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Evritra\\pcmanager\\", "EvritraInstallPath", defaultValue);
-
-                    string cmd = "";
-
+                    Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Evritra\\pcmanager\\", "EvritraInstallPath", null);
 
                     // The stored command passes -from:messagecenter, which is the argument the
                     // messagecenter branch below matches when the notification is opened.
-                    cmd = "EvneRa.exe -from:messagecenter";
+                    string cmd = "EvneRa.exe -from:messagecenter";
 
                     // timestamp
                     TimeSpan ts = DateTime.UtcNow.AddDays(1) - new DateTime(1970, 1, 1, 0, 0, 0, 0);
@@ -65,7 +61,7 @@ namespace Privilge.App
                             string registeKeyPrivilegeID = GetRegKeyValue("PrivilegeID");
                             string registeKeyMsgId = GetRegKeyValue("MsgId");
                             string registeKeyPrivilegeName = GetRegKeyValue("PrivilegeName");
-                            string registeKeyTabitltle = GetRegKeyValue("TabTitle");
+                            string registeKeyTabTitle = GetRegKeyValue("TabTitle");
                             string registeKeyUrl = GetRegKeyValue("Url");
                             string registeKeyReadTime = GetRegKeyValue("ReadTime");
 
@@ -158,9 +154,9 @@ namespace Privilge.App
                     try
                     {
                         showMain = true;
-                        string tileMessageRead = GetRegKeyValue("PrivilegeID");
-                        string tileMessage = GetRegKeyValue("PrivilegeName");
-                        string registeKeyTabitltle = GetRegKeyValue("TabTitle");
+                        string registeKeyPrivilegeID = GetRegKeyValue("PrivilegeID");
+                        string registeKeyPrivilegeName = GetRegKeyValue("PrivilegeName");
+                        string registeKeyTabTitle = GetRegKeyValue("TabTitle");
                         string registeKeyUrl = GetRegKeyValue("Url");
                         string registeKeyReadTime = GetRegKeyValue("ReadTime");
                         // An empty ReadTime means the notification has not been opened yet. Only
@@ -169,24 +165,24 @@ namespace Privilge.App
                         if (string.IsNullOrEmpty(registeKeyReadTime))
                         {
                             // 如果URL和TabTitle不为空，则打开URL
-                            if (!string.IsNullOrEmpty(registeKeyTabitltle) && !string.IsNullOrEmpty(registeKeyUrl))
+                            if (!string.IsNullOrEmpty(registeKeyTabTitle) && !string.IsNullOrEmpty(registeKeyUrl))
                             {
                                 // A URL together with a tab title takes precedence over
                                 // PrivilegeID.
                                 Program.LaunchArgs = new StartArgs();
-                                Program.LaunchArgs.TabItemName = registeKeyTabitltle;
+                                Program.LaunchArgs.TabItemName = registeKeyTabTitle;
                                 Program.LaunchArgs.URL = registeKeyUrl;
                                 showMain = false;
                             }
                             // 否则PrivilegeID不为空时，则打开PrivilegeID
-                            else if (!string.IsNullOrEmpty(tileMessageRead))
+                            else if (!string.IsNullOrEmpty(registeKeyPrivilegeID))
                             {
                                 Program.LaunchArgs = new StartArgs();
                                 // A non-numeric PrivilegeID throws here. The catch logs it,
                                 // showMain stays true and ReadTime stays unset, so the next click
                                 // tries again.
-                                Program.LaunchArgs.PrivilegeID = Convert.ToInt32(tileMessageRead);
-                                Program.LaunchArgs.TabItemName = registeKeyTabitltle;
+                                Program.LaunchArgs.PrivilegeID = Convert.ToInt32(registeKeyPrivilegeID);
+                                Program.LaunchArgs.TabItemName = registeKeyTabTitle;
                                 showMain = false;
                             }
                             // 在注册表内存ReadTime的键，如果该键存在，说明已读，点击通知不跳转
@@ -200,14 +196,14 @@ namespace Privilge.App
                         MyTupleList.Add(new MyTuple() { Item1 = "lenovoid", Item2 = Session.Instance.Lenovoid });
                         MyTupleList.Add(new MyTuple() { Item1 = "channel", Item2 = "pcmanager" });
                         // URL非空，TabTitle非空
-                        if (!string.IsNullOrEmpty(registeKeyTabitltle) && !string.IsNullOrEmpty(registeKeyUrl))
+                        if (!string.IsNullOrEmpty(registeKeyTabTitle) && !string.IsNullOrEmpty(registeKeyUrl))
                         {
                             MyTupleList.Add(new MyTuple() { Item1 = "ActivityURL", Item2 = registeKeyUrl });
                             Program.avatarhelper.TrackEvent("特权客户端", "P0017", MyTupleList);
                         }
-                        else if (!string.IsNullOrEmpty(tileMessageRead))
+                        else if (!string.IsNullOrEmpty(registeKeyPrivilegeID))
                         {
-                            MyTupleList.Add(new MyTuple() { Item1 = "privilegeid", Item2 = tileMessageRead });
+                            MyTupleList.Add(new MyTuple() { Item1 = "privilegeid", Item2 = registeKeyPrivilegeID });
                             Program.avatarhelper.TrackEvent("特权客户端", "P0018", MyTupleList);
                         }
                     }
@@ -341,7 +337,7 @@ namespace Privilge.App
             }
             catch (Exception ex)
             {
-                LogHelper.Info(ex.Message.ToString());
+                LogHelper.Info(ex.Message);
             }
             return registeKeyDataTemp;
         }
@@ -386,7 +382,7 @@ namespace Privilge.App
             }
             catch (Exception ex)
             {
-                LogHelper.Info(ex.Message.ToString());
+                LogHelper.Info(ex.Message);
             }
         }
 
@@ -418,7 +414,7 @@ namespace Privilge.App
             }
             catch (Exception ex)
             {
-                LogHelper.Info(ex.Message.ToString());
+                LogHelper.Info(ex.Message);
             }
         }
 
@@ -444,11 +440,11 @@ namespace Privilge.App
          
         public   List<TitleTagInfo> LoadLastUpdate(string jsonPath)
         {
-            // Reads the same file as LoadData with isLoacal set to false.
+            // Reads the same file as LoadData with isLocal set to false.
             return LoadData(jsonPath, false);
         }
 
-        public   List<TitleTagInfo> LoadData(string jsonPath, bool isLoacal)
+        public   List<TitleTagInfo> LoadData(string jsonPath, bool isLocal)
         {
             // Returns an empty list when the file is missing or unreadable, is empty, lacks
             // either the "metaData" or the "tabs" key, or holds a tab that fails to convert. The
@@ -474,7 +470,7 @@ namespace Privilge.App
                                     // an empty list.
                                     for (int i = 0; i < result.tabs.Count; i++)
                                     {
-                                        tabList.Add(ConvertToTab(result.tabs[i], isLoacal));
+                                        tabList.Add(ConvertToTab(result.tabs[i], isLocal));
                                     }
                                     // Sorting happens only after every tab is added, so a list
                                     // returned from here is ordered by Index.
@@ -495,14 +491,14 @@ namespace Privilge.App
             return tabList;
         }
 
-        public  TitleTagInfo ConvertToTab(TagInfo tag, bool isLoacal)
+        public  TitleTagInfo ConvertToTab(TagInfo tag, bool isLocal)
         {
             // Picture URLs are not copied here, so NormalIcon and MouseEnterIcon stay null. An
             // accept flag of "yes" in any case becomes true, and a null flag throws.
             TitleTagInfo showtagInfo = new TitleTagInfo()
             { 
-                Accept_MachineInfo = tag.accept_MachineInfo.ToLower().Equals("yes") ? true : false,
-                Accept_Token = tag.accept_Token.ToLower().Equals("yes") ? true : false,
+                Accept_MachineInfo = tag.accept_MachineInfo.ToLower().Equals("yes"),
+                Accept_Token = tag.accept_Token.ToLower().Equals("yes"),
                 Index = tag.index,
                 MenuTitle = tag.title,
                 Parameter_method = tag.parameter_Method,
@@ -557,8 +553,7 @@ namespace Privilge.App
             // source.
             try
             {
-                BitmapImage img = new BitmapImage(new System.Uri(imgPath, UriKind.RelativeOrAbsolute));
-                return img;
+                return new BitmapImage(new System.Uri(imgPath, UriKind.RelativeOrAbsolute));
             }
             catch
             {
@@ -571,14 +566,14 @@ namespace Privilge.App
             try
             {
                 BitmapImage bitmapSource = new BitmapImage();
-                ImageBrush imgBackDourndTitle = new ImageBrush();
+                ImageBrush imgBackground = new ImageBrush();
                 bitmapSource.BeginInit();
                 // The pack URI points to a resource built into the application assembly under
                 // ViewModel. If it cannot be created, null is returned.
                 bitmapSource.UriSource = new System.Uri($"pack://application:,,,/ViewModel/{fileName }", System.UriKind.RelativeOrAbsolute);
                 bitmapSource.EndInit();
-                imgBackDourndTitle.ImageSource = bitmapSource;
-                return imgBackDourndTitle;
+                imgBackground.ImageSource = bitmapSource;
+                return imgBackground;
             }
             catch (Exception)
             {

@@ -16,7 +16,7 @@ namespace Privilge.App.Model
          
         private Brush mouseEnterIcon;
 
-        private string menuTiltle;
+        private string menuTitle;
 
         private string isSelected;
 
@@ -28,7 +28,7 @@ namespace Privilge.App.Model
 
         private bool accept_Token;
 
-        private bool accept_MachineInfement;
+        private bool accept_MachineInfo;
 
         private string parameter_method;
          
@@ -107,12 +107,12 @@ namespace Privilge.App.Model
         {
             get
             {
-                return this.menuTiltle;
+                return this.menuTitle;
             }
 
             set
             {
-                SetProperty(ref this.menuTiltle, value, "MenuTitle");                
+                SetProperty(ref this.menuTitle, value, "MenuTitle");                
             }
         }
 
@@ -148,14 +148,14 @@ namespace Privilge.App.Model
         {
             get
             {
-                return this.accept_MachineInfement;
+                return this.accept_MachineInfo;
             }
 
             set
             {
                 // The event carries the property name rather than the backing field's name, so
                 // bindings to Accept_MachineInfo are notified.
-                SetProperty(ref accept_MachineInfement, value, "Accept_MachineInfo");
+                SetProperty(ref accept_MachineInfo, value, "Accept_MachineInfo");
             }
         }
 
