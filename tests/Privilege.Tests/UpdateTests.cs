@@ -116,7 +116,7 @@ namespace Privilege.Tests
         }
 
         /// <summary>
-        /// Writes the manifest where StartUpdate reads it and runs the update as StartUpdate.ExcectUpdate does.
+        /// Writes the manifest where StartUpdate reads it and runs the update as StartUpdate.ExecuteUpdate does.
         /// </summary>
         private bool Update(string folder, string hash, Action<int> progress, out string error, string otherFiles = "")
         {

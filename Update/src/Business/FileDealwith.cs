@@ -38,8 +38,7 @@ namespace Update.Business
         internal FileInfo[] GetAllFile(string path)
         {
             DirectoryInfo dir = new DirectoryInfo(path);
-            FileInfo[] dirInfo = dir.GetFiles();
-            return dirInfo;
+            return dir.GetFiles();
         }
         /// <summary>
         /// 删除文件
@@ -118,8 +117,6 @@ namespace Update.Business
             xDoc.XmlResolver = null;
             xDoc.Load(configFile);
 
-            //取得appsettings节点
-            XmlNode SettingNode = xDoc.SelectSingleNode("//appSettings");
             //得到key值所在节点
             XmlNodeList nl = xDoc.GetElementsByTagName("add");
             for (int i = 0; i < nl.Count; i++)

@@ -46,8 +46,8 @@ namespace Update.Business
                                 try
                                 {
                                     Log.WriteLog(LogType.Error, "Have start to download exe files");
-                                    var sucess = DownloadClient.DownloadFile(filePath, UpdatePackageLocation, file.Key, action);
-                                    if (!sucess)
+                                    var success = DownloadClient.DownloadFile(filePath, UpdatePackageLocation, file.Key, action);
+                                    if (!success)
                                     {
                                         return false;
                                     }
@@ -103,7 +103,7 @@ namespace Update.Business
             bool result = false;
             try
             {
-                result = _certificateValidator.AssertDigitalSignatureIsValid(@path);
+                result = _certificateValidator.AssertDigitalSignatureIsValid(path);
                 if (!result)
                 {
                     var fileName = path.Substring(path.LastIndexOf(@"\") + 1);
@@ -147,17 +147,17 @@ namespace Update.Business
             return result;
         }
         //验证文件是否完整
-        private static bool VerifyFiles(Dictionary<string, string> files, string TempPath, bool isUpdateFile)
+        private static bool VerifyFiles(Dictionary<string, string> files, string packageLocation, bool isUpdateFile)
         {
             bool result = false;
             foreach (var file in files)
             {
                 try
                 {
-                    var verifyresult = VerifyFile(TempPath + file.Key, file.Value);
+                    var verifyresult = VerifyFile(packageLocation + file.Key, file.Value);
                     if (verifyresult && file.Key.Contains(".exe"))
                     {
-                        verifyresult = CheckSingleSignature(TempPath + file.Key);
+                        verifyresult = CheckSingleSignature(packageLocation + file.Key);
                     }
                     if (!verifyresult)
                     {

@@ -11,12 +11,12 @@ namespace Update.Utils
         /// <summary>
         /// 确定该进程是否正在运行
         /// </summary>
-        /// <param name="processorname">进程名称</param>
+        /// <param name="processName">进程名称</param>
         /// <returns></returns>
-        internal static bool IsProgExists(string processorname)
+        internal static bool IsProgExists(string processName)
         {
             bool value = false;
-            Process[] p = Process.GetProcessesByName(processorname);
+            Process[] p = Process.GetProcessesByName(processName);
             if (p.Length > 0)
             {
                 value = true;
@@ -26,25 +26,25 @@ namespace Update.Utils
         /// <summary>
         /// 判断进程是否在前台运行
         /// </summary>
-        /// <param name="processorname"></param>
+        /// <param name="processName"></param>
         /// <returns></returns>
-        internal static bool IsRunning(string processorname)
+        internal static bool IsRunning(string processName)
         {
             bool value = false;
-            var processarray = Process.GetProcessesByName(processorname);
+            var processarray = Process.GetProcessesByName(processName);
             if (processarray.Length > 0)
             {
-                IntPtr windowhandler = processarray[0].MainWindowHandle;
-                if (windowhandler != IntPtr.Zero)
+                IntPtr windowHandle = processarray[0].MainWindowHandle;
+                if (windowHandle != IntPtr.Zero)
                 {
                     value = true;
                 }
             }
             return value;
         }
-        internal static void KillProg(string processorname)
+        internal static void KillProg(string processName)
         {
-            Process[] processarray = Process.GetProcessesByName(processorname);
+            Process[] processarray = Process.GetProcessesByName(processName);
             foreach (var item in processarray)
             {
                 item.CloseMainWindow();
@@ -56,16 +56,16 @@ namespace Update.Utils
                 item.Close();
             }
         }
-        internal static bool StartProg(string applicationpath, string processorname)
+        internal static bool StartProg(string applicationpath, string processName)
         {
             bool value = false;
-            string path = System.IO.Path.Combine(applicationpath, processorname + ".exe");
+            string path = System.IO.Path.Combine(applicationpath, processName + ".exe");
                 try
                 {
                     ProcessStartInfo startinfo = new ProcessStartInfo(path);
                     Process p = new Process();
                     p.StartInfo = startinfo;
-                    p.StartInfo.WorkingDirectory = (applicationpath);
+                    p.StartInfo.WorkingDirectory = applicationpath;
                     p.StartInfo.Verb = "Open";
                     p.StartInfo.CreateNoWindow = true;
                     p.StartInfo.Arguments = "updateRun";

@@ -47,16 +47,16 @@ namespace Update.Utils
         /// <summary>
         /// 从Http服务器下载文件
         /// </summary>
-        /// <param name="ftpFilePath"></param>
+        /// <param name="httpFilePath"></param>
         /// <param name="localDir"></param>
         /// <param name="filename"></param>
         /// <returns></returns>
-        internal static bool DownloadFile(string ftpFilePath,string localDir,string filename)
+        internal static bool DownloadFile(string httpFilePath,string localDir,string filename)
         {
             bool status = false;
             try
             {
-                string path = ftpFilePath + filename;
+                string path = httpFilePath + filename;
                 try
                 {
                     
@@ -66,7 +66,7 @@ namespace Update.Utils
                     //获取远程文件响应流
                     HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     long contentLength = httpWebResponse.ContentLength;
-                    long totleReadByteNumber = 0;
+                    long totalReadByteNumber = 0;
                     //获取从httpserver返回的数据流
                     Stream stream = httpWebResponse.GetResponseStream();
                     //创建本地文件流
@@ -77,15 +77,15 @@ namespace Update.Utils
                     Log.WriteLog(LogType.Error,"Have start download  file"+filename);
                     while (getByteNumber > 0)
                     {
-                        totleReadByteNumber += getByteNumber;
+                        totalReadByteNumber += getByteNumber;
 
-                        float downloadPercent = ((float)totleReadByteNumber) / ((float)contentLength);
+                        float downloadPercent = (float)totalReadByteNumber / contentLength;
                         localFileStream.Write(btContent, 0, getByteNumber);
                         getByteNumber = stream.Read(btContent, 0, btContent.Length);
                     }
-                    totleReadByteNumber += getByteNumber;
+                    totalReadByteNumber += getByteNumber;
 
-                    float totleDownloadPercent = ((float)totleReadByteNumber) / ((float)contentLength);
+                    float totalDownloadPercent = (float)totalReadByteNumber / contentLength;
                     localFileStream.Close();
                     stream.Close();
                     status = true;
@@ -106,16 +106,16 @@ namespace Update.Utils
         /// <summary>
         /// 从Http服务器上下载文件带回调
         /// </summary>
-        /// <param name="ftpFilePath"></param>
+        /// <param name="httpFilePath"></param>
         /// <param name="localDir"></param>
         /// <param name="filename"></param>
         /// <returns></returns>
-        internal static bool DownloadFile(string ftpFilePath, string localDir, string filename, Action<int> action)
+        internal static bool DownloadFile(string httpFilePath, string localDir, string filename, Action<int> action)
         {
             bool status = false;
             try
             {
-                string path = ftpFilePath + filename;
+                string path = httpFilePath + filename;
                 try
                 {
                     Log.WriteLog(LogType.Error, "have enter download package fun");
@@ -125,7 +125,7 @@ namespace Update.Utils
                     //获取远程文件响应流
                     HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     long contentLength = httpWebResponse.ContentLength;
-                    long totleReadByteNumber = 0;
+                    long totalReadByteNumber = 0;
                     //获取从httpserver返回的数据流
                     Stream stream = httpWebResponse.GetResponseStream();
                     //创建本地文件流
@@ -136,17 +136,17 @@ namespace Update.Utils
                     int getByteNumber = stream.Read(btContent, 0, btContent.Length);
                     while (getByteNumber > 0)
                     {
-                        totleReadByteNumber += getByteNumber;
+                        totalReadByteNumber += getByteNumber;
 
-                        downloadPercent = ((float)totleReadByteNumber) / ((float)contentLength);
+                        downloadPercent = (float)totalReadByteNumber / contentLength;
                         downloadPercent *= 100;
                         action((int)downloadPercent);
                         localFileStream.Write(btContent, 0, getByteNumber);
                         getByteNumber = stream.Read(btContent, 0, btContent.Length);
                     }
-                    totleReadByteNumber += getByteNumber;
+                    totalReadByteNumber += getByteNumber;
 
-                    downloadPercent = ((float)totleReadByteNumber) / ((float)contentLength);
+                    downloadPercent = (float)totalReadByteNumber / contentLength;
                     downloadPercent *= 100;
                     action((int)downloadPercent);
                     localFileStream.Close();

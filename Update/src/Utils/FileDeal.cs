@@ -48,11 +48,11 @@ namespace Update.Utils
             {
                 List<FileInfo> _fileInfoList = new List<FileInfo>();//记录当前目录下的所有文件
                 DirectoryInfo di = new DirectoryInfo(path);
-                FileInfo[] LIst = di.GetFiles();//目录文件
+                FileInfo[] fileList = di.GetFiles();//目录文件
                 DirectoryInfo[] dlist = di.GetDirectories();//嵌套目录用于读取文件
-                foreach (DirectoryInfo diitme in dlist)
+                foreach (DirectoryInfo diItem in dlist)
                 {
-                    FileInfo[] diflist = diitme.GetFiles();
+                    FileInfo[] diflist = diItem.GetFiles();
                     foreach (FileInfo item in diflist)
                     {
                         if (!_fileInfoList.Contains(item))
@@ -61,7 +61,7 @@ namespace Update.Utils
                         }
                     }
                 }
-                foreach (FileInfo item in LIst)
+                foreach (FileInfo item in fileList)
                 {
                     if (!_fileInfoList.Contains(item))
                     {
@@ -92,7 +92,7 @@ namespace Update.Utils
                 {
                     FileInfo fiObj = fileInfo as FileInfo;
 
-                    /*Measure3: If this is the FileInfo object then delete directly */
+                    /* If this is the FileInfo object then delete directly */
                     if (fiObj != null)
                     {
                         fileInfo.Delete();

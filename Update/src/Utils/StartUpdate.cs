@@ -33,7 +33,7 @@ namespace Update.Utils
             Log.WriteLog(LogType.Error, "have enter contructor");
             stUpdateVm = new StartUpdateVM();
             this.DataContext = stUpdateVm;
-            stUpdateVm.Infomation = "正在更新";
+            stUpdateVm.Information = "正在更新";
             this.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(StartUpdate_MouseLeftButtonDown);
             this.ProcessInfo.Visibility = System.Windows.Visibility.Hidden;
             this.VersionInfo.Visibility = System.Windows.Visibility.Hidden;
@@ -44,7 +44,7 @@ namespace Update.Utils
             updateTimer.Interval = new TimeSpan(0, 0, 3);
             updateTimer.Tick += new EventHandler(updateTimer_Tick);
             Log.WriteLog(LogType.Error, "have start update thread");
-            Thread t = new Thread(ExcectUpdate) { IsBackground = true };
+            Thread t = new Thread(ExecuteUpdate) { IsBackground = true };
             t.Start();
         }
 
@@ -52,7 +52,7 @@ namespace Update.Utils
         {
             updateTimer.Stop();
             Log.WriteLog(LogType.Error, "Have enter WindowLoaded fun");
-            Thread t = new Thread(ExcectUpdate) { IsBackground = true };
+            Thread t = new Thread(ExecuteUpdate) { IsBackground = true };
             t.Start();
             Log.WriteLog(LogType.Error, "Have exite WindowLoaded fun");
         }
@@ -64,7 +64,7 @@ namespace Update.Utils
         /// <summary>
         /// 进入更新函数
         /// </summary>
-        private void ExcectUpdate()
+        private void ExecuteUpdate()
         {
             try
             {
@@ -98,7 +98,7 @@ namespace Update.Utils
                     this.UpdateStatusValue(filesNumber, versionNum);
                     //开始下载文件
                     string error;
-                    bool updateStatus = Update.Business.Updatefile.StartUpdate(url, dict,this.UpdateingProcessBar,out error,this.IsUpdateTecentFile);
+                    bool updateStatus = Update.Business.Updatefile.StartUpdate(url, dict,this.UpdatingProgressBar,out error,this.IsUpdateTecentFile);
                     Log.WriteLog(LogType.Error, "update package file exite");
                     if (updateStatus==false)
                     {
@@ -114,7 +114,7 @@ namespace Update.Utils
                     else
                     {
                        
-                        this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => { this.ExcectAfterUpdate(); }));
+                        this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => { this.ExecuteAfterUpdate(); }));
                     }
                     
                 }
@@ -130,7 +130,7 @@ namespace Update.Utils
         /// <summary>
         /// 更新后执行的函数
         /// </summary>
-        private void ExcectAfterUpdate()
+        private void ExecuteAfterUpdate()
         {
             UpdateStatus = true;
             //启动进程
@@ -156,7 +156,7 @@ namespace Update.Utils
             this.Close();
         }
 
-        private void UpdateingProcessBar(int p)
+        private void UpdatingProgressBar(int p)
         {
             try
             {

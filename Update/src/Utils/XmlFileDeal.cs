@@ -29,8 +29,8 @@ namespace Update.Utils
                             continue;
                         }
                         string fileName = item.Attributes["FileName"].Value;
-                        string md5 = item.Attributes["Code"].Value;
-                        dict.Add(fileName, md5);
+                        string hashValue = item.Attributes["Code"].Value;
+                        dict.Add(fileName, hashValue);
                     }
                 }
             }

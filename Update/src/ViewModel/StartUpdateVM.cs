@@ -8,7 +8,7 @@ namespace PriviligeUpdateAPP.ViewModel
     /// </summary>
     public class StartUpdateVM : INotifyPropertyChanged
     {
-        private string infomation;
+        private string information;
 
         private string versionInfo;
 
@@ -16,16 +16,16 @@ namespace PriviligeUpdateAPP.ViewModel
 
         private int progressBarValue;
 
-        public string Infomation
+        public string Information
         {
             get
             {
-                return this.infomation;
+                return this.information;
             }
 
             set
             {
-                SetProperty(ref infomation, value, "Infomation");
+                SetProperty(ref information, value, "Information");
             }
         }
 
